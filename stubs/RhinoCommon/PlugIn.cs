@@ -10,7 +10,7 @@ namespace Rhino.PlugIns
     public abstract class PlugIn
     {
         /// <summary>The commands of every loaded plug-in, by EnglishName.</summary>
-        internal static readonly Dictionary<string, Command> CommandTable = new Dictionary<string, Command>(StringComparer.OrdinalIgnoreCase);
+        internal static readonly Dictionary<string, Command> CommandTable = new Dictionary<string, Command>();
 
         /// <summary>
         /// Loads the assembly at path, creates its PlugIn class and one instance of each public,
