@@ -18,10 +18,10 @@ public class Command_SU1Template : Rhino.Commands.Command
     {
       System.Resources.ResourceManager resources = new System.Resources.ResourceManager("ScriptCode", System.Reflection.Assembly.GetExecutingAssembly());
       // A missing resource returns null, so DecryptString throws before the failure message below.
-      string rc = resources.GetString("SU1Template");
-      rc = DecryptString(rc);
+      string scriptCode = resources.GetString("SU1Template");
+      scriptCode = DecryptString(scriptCode);
       m_script = Rhino.Runtime.PythonScript.Create();
-      m_compiledCode = m_script.Compile(rc);
+      m_compiledCode = m_script.Compile(scriptCode);
     }
 
     if (null == m_compiledCode)

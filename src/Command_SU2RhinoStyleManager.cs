@@ -19,10 +19,10 @@ public class Command_SU2RhinoStyleManager : Rhino.Commands.Command
       System.Resources.ResourceManager resources = new System.Resources.ResourceManager("ScriptCode", System.Reflection.Assembly.GetExecutingAssembly());
       // Returns null if the resource is absent, and DecryptString then throws before the failure
       // check.
-      string rc = resources.GetString("SU2RhinoStyleManager");
-      rc = DecryptString(rc);
+      string scriptCode = resources.GetString("SU2RhinoStyleManager");
+      scriptCode = DecryptString(scriptCode);
       m_script = Rhino.Runtime.PythonScript.Create();
-      m_compiledCode = m_script.Compile(rc);
+      m_compiledCode = m_script.Compile(scriptCode);
     }
 
     if (null == m_compiledCode)

@@ -19,10 +19,10 @@ public class Command_SUCADMode : Rhino.Commands.Command
       System.Resources.ResourceManager resources = new System.Resources.ResourceManager("ScriptCode", System.Reflection.Assembly.GetExecutingAssembly());
       // Null for an absent resource, which makes DecryptString throw instead of reaching the
       // failure branch.
-      string rc = resources.GetString("SUCADMode");
-      rc = DecryptString(rc);
+      string scriptCode = resources.GetString("SUCADMode");
+      scriptCode = DecryptString(scriptCode);
       m_script = Rhino.Runtime.PythonScript.Create();
-      m_compiledCode = m_script.Compile(rc);
+      m_compiledCode = m_script.Compile(scriptCode);
     }
 
     if (null == m_compiledCode)

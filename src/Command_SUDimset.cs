@@ -18,10 +18,10 @@ public class Command_SUDimset : Rhino.Commands.Command
     {
       System.Resources.ResourceManager resources = new System.Resources.ResourceManager("ScriptCode", System.Reflection.Assembly.GetExecutingAssembly());
       // If the resource is absent this is null, and DecryptString throws before the check below.
-      string rc = resources.GetString("SUDimset");
-      rc = DecryptString(rc);
+      string scriptCode = resources.GetString("SUDimset");
+      scriptCode = DecryptString(scriptCode);
       m_script = Rhino.Runtime.PythonScript.Create();
-      m_compiledCode = m_script.Compile(rc);
+      m_compiledCode = m_script.Compile(scriptCode);
     }
 
     if (null == m_compiledCode)

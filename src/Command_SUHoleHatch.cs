@@ -19,10 +19,10 @@ public class Command_SUHoleHatch : Rhino.Commands.Command
       System.Resources.ResourceManager resources = new System.Resources.ResourceManager("ScriptCode", System.Reflection.Assembly.GetExecutingAssembly());
       // A missing resource gives null, which DecryptString rejects by throwing before the failure
       // check below.
-      string rc = resources.GetString("SUHoleHatch");
-      rc = DecryptString(rc);
+      string scriptCode = resources.GetString("SUHoleHatch");
+      scriptCode = DecryptString(scriptCode);
       m_script = Rhino.Runtime.PythonScript.Create();
-      m_compiledCode = m_script.Compile(rc);
+      m_compiledCode = m_script.Compile(scriptCode);
     }
 
     if (null == m_compiledCode)

@@ -19,10 +19,10 @@ public class Command_SUProfileBuilder : Rhino.Commands.Command
       System.Resources.ResourceManager resources = new System.Resources.ResourceManager("ScriptCode", System.Reflection.Assembly.GetExecutingAssembly());
       // A missing resource gives null here, so DecryptString throws and the failure message below
       // is never reached.
-      string rc = resources.GetString("SUProfileBuilder");
-      rc = DecryptString(rc);
+      string scriptCode = resources.GetString("SUProfileBuilder");
+      scriptCode = DecryptString(scriptCode);
       m_script = Rhino.Runtime.PythonScript.Create();
-      m_compiledCode = m_script.Compile(rc);
+      m_compiledCode = m_script.Compile(scriptCode);
     }
 
     if (null == m_compiledCode)

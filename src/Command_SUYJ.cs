@@ -18,10 +18,10 @@ public class Command_SUYJ : Rhino.Commands.Command
     {
       System.Resources.ResourceManager resources = new System.Resources.ResourceManager("ScriptCode", System.Reflection.Assembly.GetExecutingAssembly());
       // Null when the resource is absent; DecryptString then throws rather than reporting failure.
-      string rc = resources.GetString("SUYJ");
-      rc = DecryptString(rc);
+      string scriptCode = resources.GetString("SUYJ");
+      scriptCode = DecryptString(scriptCode);
       m_script = Rhino.Runtime.PythonScript.Create();
-      m_compiledCode = m_script.Compile(rc);
+      m_compiledCode = m_script.Compile(scriptCode);
     }
 
     if (null == m_compiledCode)

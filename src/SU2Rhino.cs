@@ -45,12 +45,12 @@ public class Command_SUCAD : Command
             // The resource key equals EnglishName. Renaming one without the other makes GetString
             // return null, so DecryptString throws ArgumentNullException instead of the Failure
             // message below.
-            string file = rm.GetString("SUCAD");
-            file = DecryptString(file);
+            string scriptCode = rm.GetString("SUCAD");
+            scriptCode = DecryptString(scriptCode);
             m_script = Rhino.Runtime.PythonScript.Create();
             // Compile needs the engine created on the line above. A retry after a failed compile
             // replaces m_script.
-            m_compiledCode = m_script.Compile(file);
+            m_compiledCode = m_script.Compile(scriptCode);
         }
         if (m_compiledCode == null)
         {
@@ -124,10 +124,10 @@ public class Command_SUUV : Command
             var rm = new System.Resources.ResourceManager("ScriptCode", System.Reflection.Assembly.GetExecutingAssembly());
             // Must equal EnglishName. A missing entry ends in ArgumentNullException from
             // DecryptString.
-            string file = rm.GetString("SUUV");
-            file = DecryptString(file);
+            string scriptCode = rm.GetString("SUUV");
+            scriptCode = DecryptString(scriptCode);
             m_script = Rhino.Runtime.PythonScript.Create();
-            m_compiledCode = m_script.Compile(file);
+            m_compiledCode = m_script.Compile(scriptCode);
         }
         if (m_compiledCode == null)
         {
@@ -182,10 +182,10 @@ public class Command_SUWhite : Command
         {
             var rm = new System.Resources.ResourceManager("ScriptCode", System.Reflection.Assembly.GetExecutingAssembly());
             // Must equal EnglishName "SUWhite".
-            string file = rm.GetString("SUWhite");
-            file = DecryptString(file);
+            string scriptCode = rm.GetString("SUWhite");
+            scriptCode = DecryptString(scriptCode);
             m_script = Rhino.Runtime.PythonScript.Create();
-            m_compiledCode = m_script.Compile(file);
+            m_compiledCode = m_script.Compile(scriptCode);
         }
         if (m_compiledCode == null)
         {
@@ -239,10 +239,10 @@ public class Command_SUColorWireFrame : Command
         {
             var rm = new System.Resources.ResourceManager("ScriptCode", System.Reflection.Assembly.GetExecutingAssembly());
             // Must equal EnglishName "SUColorWireFrame".
-            string file = rm.GetString("SUColorWireFrame");
-            file = DecryptString(file);
+            string scriptCode = rm.GetString("SUColorWireFrame");
+            scriptCode = DecryptString(scriptCode);
             m_script = Rhino.Runtime.PythonScript.Create();
-            m_compiledCode = m_script.Compile(file);
+            m_compiledCode = m_script.Compile(scriptCode);
         }
         if (m_compiledCode == null)
         {
@@ -296,10 +296,10 @@ public class Command_SUAO : Command
         {
             var rm = new System.Resources.ResourceManager("ScriptCode", System.Reflection.Assembly.GetExecutingAssembly());
             // Must equal EnglishName "SUAO".
-            string file = rm.GetString("SUAO");
-            file = DecryptString(file);
+            string scriptCode = rm.GetString("SUAO");
+            scriptCode = DecryptString(scriptCode);
             m_script = Rhino.Runtime.PythonScript.Create();
-            m_compiledCode = m_script.Compile(file);
+            m_compiledCode = m_script.Compile(scriptCode);
         }
         if (m_compiledCode == null)
         {
@@ -353,10 +353,10 @@ public class Command_SUCon : Command
         {
             var rm = new System.Resources.ResourceManager("ScriptCode", System.Reflection.Assembly.GetExecutingAssembly());
             // Must equal EnglishName "SUCon".
-            string file = rm.GetString("SUCon");
-            file = DecryptString(file);
+            string scriptCode = rm.GetString("SUCon");
+            scriptCode = DecryptString(scriptCode);
             m_script = Rhino.Runtime.PythonScript.Create();
-            m_compiledCode = m_script.Compile(file);
+            m_compiledCode = m_script.Compile(scriptCode);
         }
         if (m_compiledCode == null)
         {
@@ -410,10 +410,10 @@ public class Command_SUClassic : Command
         {
             var rm = new System.Resources.ResourceManager("ScriptCode", System.Reflection.Assembly.GetExecutingAssembly());
             // Must equal EnglishName "SUClassic".
-            string file = rm.GetString("SUClassic");
-            file = DecryptString(file);
+            string scriptCode = rm.GetString("SUClassic");
+            scriptCode = DecryptString(scriptCode);
             m_script = Rhino.Runtime.PythonScript.Create();
-            m_compiledCode = m_script.Compile(file);
+            m_compiledCode = m_script.Compile(scriptCode);
         }
         if (m_compiledCode == null)
         {
@@ -467,10 +467,10 @@ public class Command_SUOfflinePackage : Command
         {
             var rm = new System.Resources.ResourceManager("ScriptCode", System.Reflection.Assembly.GetExecutingAssembly());
             // Must equal EnglishName "SUOfflinePackage".
-            string file = rm.GetString("SUOfflinePackage");
-            file = DecryptString(file);
+            string scriptCode = rm.GetString("SUOfflinePackage");
+            scriptCode = DecryptString(scriptCode);
             m_script = Rhino.Runtime.PythonScript.Create();
-            m_compiledCode = m_script.Compile(file);
+            m_compiledCode = m_script.Compile(scriptCode);
         }
         if (m_compiledCode == null)
         {
@@ -524,10 +524,10 @@ public class Command_SUPackage : Command
         {
             var rm = new System.Resources.ResourceManager("ScriptCode", System.Reflection.Assembly.GetExecutingAssembly());
             // Must equal EnglishName "SUPackage".
-            string file = rm.GetString("SUPackage");
-            file = DecryptString(file);
+            string scriptCode = rm.GetString("SUPackage");
+            scriptCode = DecryptString(scriptCode);
             m_script = Rhino.Runtime.PythonScript.Create();
-            m_compiledCode = m_script.Compile(file);
+            m_compiledCode = m_script.Compile(scriptCode);
         }
         if (m_compiledCode == null)
         {
@@ -581,10 +581,10 @@ public class Command_SUCleanstyle : Command
         {
             var rm = new System.Resources.ResourceManager("ScriptCode", System.Reflection.Assembly.GetExecutingAssembly());
             // Must equal EnglishName "SUCleanstyle", including the lowercase "s".
-            string file = rm.GetString("SUCleanstyle");
-            file = DecryptString(file);
+            string scriptCode = rm.GetString("SUCleanstyle");
+            scriptCode = DecryptString(scriptCode);
             m_script = Rhino.Runtime.PythonScript.Create();
-            m_compiledCode = m_script.Compile(file);
+            m_compiledCode = m_script.Compile(scriptCode);
         }
         if (m_compiledCode == null)
         {
@@ -638,10 +638,10 @@ public class Command_SUPush22 : Command
         {
             var rm = new System.Resources.ResourceManager("ScriptCode", System.Reflection.Assembly.GetExecutingAssembly());
             // Must equal EnglishName "SUPush22".
-            string file = rm.GetString("SUPush22");
-            file = DecryptString(file);
+            string scriptCode = rm.GetString("SUPush22");
+            scriptCode = DecryptString(scriptCode);
             m_script = Rhino.Runtime.PythonScript.Create();
-            m_compiledCode = m_script.Compile(file);
+            m_compiledCode = m_script.Compile(scriptCode);
         }
         if (m_compiledCode == null)
         {
@@ -695,10 +695,10 @@ public class Command_SUPush12 : Command
         {
             var rm = new System.Resources.ResourceManager("ScriptCode", System.Reflection.Assembly.GetExecutingAssembly());
             // Must equal EnglishName "SUPush12".
-            string file = rm.GetString("SUPush12");
-            file = DecryptString(file);
+            string scriptCode = rm.GetString("SUPush12");
+            scriptCode = DecryptString(scriptCode);
             m_script = Rhino.Runtime.PythonScript.Create();
-            m_compiledCode = m_script.Compile(file);
+            m_compiledCode = m_script.Compile(scriptCode);
         }
         if (m_compiledCode == null)
         {
@@ -752,10 +752,10 @@ public class Command_SUOpenfold : Command
         {
             var rm = new System.Resources.ResourceManager("ScriptCode", System.Reflection.Assembly.GetExecutingAssembly());
             // Must equal EnglishName "SUOpenfold", including the lowercase "f".
-            string file = rm.GetString("SUOpenfold");
-            file = DecryptString(file);
+            string scriptCode = rm.GetString("SUOpenfold");
+            scriptCode = DecryptString(scriptCode);
             m_script = Rhino.Runtime.PythonScript.Create();
-            m_compiledCode = m_script.Compile(file);
+            m_compiledCode = m_script.Compile(scriptCode);
         }
         if (m_compiledCode == null)
         {
